@@ -40,9 +40,9 @@ namespace Utils {
 						for(var y = 0; y < height; y++) {
 							for(var x = 0; x < width; x++) {
 								var pixel = pointer + y * data.Stride + (x * 4);
-								// Passes the bytes at offsets 1, 2 and 3 of each 4-byte pixel and
-								// skips offset 0.
-								array[x, y] = pixelConversion(pixel[1], pixel[2], pixel[3]);
+								// Memory order is blue, green, red, alpha, so alpha at offset 3 is
+								// skipped.
+								array[x, y] = pixelConversion(pixel[0], pixel[1], pixel[2]);
 							}
 						}
 

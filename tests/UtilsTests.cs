@@ -94,6 +94,17 @@ namespace Utils.Tests {
 		}
 
 		[Fact]
+		public void ToArray2DPassesTheSameColourFor32bppArgb() {
+			var rgb = new Bitmap(1, 1, PixelFormat.Format24bppRgb);
+			var argb = new Bitmap(1, 1, PixelFormat.Format32bppArgb);
+			rgb.SetPixel(0, 0, Color.FromArgb(255, 10, 20, 30));
+			argb.SetPixel(0, 0, Color.FromArgb(255, 10, 20, 30));
+
+			Func<Byte, Byte, Byte, String> convert = (b, g, r) => $"{b}/{g}/{r}";
+			Assert.Equal(rgb.ToArray2D(convert), argb.ToArray2D(convert));
+		}
+
+		[Fact]
 		public void ToArray2DRejectsOtherFormatsAndUnlocks() {
 			var bitmap = new Bitmap(2, 2, PixelFormat.Format32bppRgb);
 			Assert.Throws<NotImplementedException>(() => bitmap.ToArray2D((b, g, r) => b));
